@@ -81,7 +81,7 @@ namespace DraraRio.Domain.ServiceManagers
         /// The trailing slash makes relative action names resolve under External/ instead of
         /// replacing its last segment.
         /// </summary>
-        private readonly string BaseUri = "https://api.drarario.net/api/External/";
+        private readonly string BaseUri = Environment.GetEnvironmentVariable("EXTERNAL_API_BASEURI") ?? "https://api.drarario.net/api/External/";
         private readonly string fieldDel = ";";
         private readonly string newline = "||";
     }

@@ -1,0 +1,6 @@
+namespace DraraRio.Domain.Model
+{
+    public class JsonContent
+    {
+    }
+}
