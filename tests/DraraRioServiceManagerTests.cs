@@ -26,8 +26,7 @@ namespace DraraRio.Domain.Tests
                 var received = new Received(context.Request.HttpMethod + " " + context.Request.RawUrl,
                     (WebHeaderCollection)context.Request.Headers, await new StreamReader(context.Request.InputStream).ReadToEndAsync());
                 context.Response.StatusCode = status;
-                var bytes = Encoding.UTF8.GetBytes(body);
-                context.Response.OutputStream.Write(bytes);
+                context.Response.OutputStream.Write(Encoding.UTF8.GetBytes(body));
                 context.Response.Close();
                 listener.Stop();
                 return received;

@@ -62,8 +62,6 @@ static MixtureTasksDto Plan(MixtrureRationDto ration, DateTime date)
             var planned = (int)Math.Round(share * loadedSum);
             return new ExternalMixItem
             {
-                Date = date,
-                MixItemOrder = i.MixtureOrder,
                 PlannedQuantity = planned,
                 Quantity = planned.ToString(),
                 PercentageOfLoad = (int)Math.Round(share * 100),
@@ -73,8 +71,6 @@ static MixtureTasksDto Plan(MixtrureRationDto ration, DateTime date)
         }).ToList(),
         MixItemUnloads = groups.Select(g => new ExternalMixUnload
         {
-            Date = date,
-            ExternalMixTaskId = id,
             Quantity = g.MixtureAmount,
             NoOfAnimals = g.NumberOfAnimals,
             FeedSectionName = g.GroupName,
