@@ -34,8 +34,7 @@ namespace DraraRio.Domain.ServiceManagers
                     httpClient.DefaultRequestHeaders.Add("TokenKey", TokenKey);
                     httpClient.DefaultRequestHeaders.Add("PartnerId", PartnerId);
                     // Blocks on the async calls and returns the body whatever the HTTP status is.
-                    string result = httpClient.GetAsync(Action).Result.Content.ReadAsStringAsync().Result.ToString();
-                    return result;
+                    return httpClient.GetAsync(Action).Result.Content.ReadAsStringAsync().Result;
 
                 }
             }
@@ -61,16 +60,14 @@ namespace DraraRio.Domain.ServiceManagers
                 httpClient.DefaultRequestHeaders.Add("UpdateNumberOfAnimals", UpdateNumberOfAnimals);
                 var jsonContent = JsonHelper.GetJsonContent(JsonConvert.DeserializeObject<MixtrureRationDto>(MixtureRationRecipe));
                 // ToString on the response gives the status line and headers, not the body.
-                var response = httpClient.PostAsync("CreateAndUpdateRationAsync", jsonContent).Result.ToString();
-                return response;
+                return httpClient.PostAsync("CreateAndUpdateRationAsync", jsonContent).Result.ToString();
             }
         }
 
         private static void WriteFile(JsonContent result, string fileName)
         {
             string strPath = @"C:\Temp\Drarario\Result\";
-            string strResultFile = fileName;
-            using (StreamWriter sw = File.CreateText(strPath + strResultFile + DateTime.Today.ToString("yyyyMMdd hh:mm") + ".txt"))
+            using (StreamWriter sw = File.CreateText(strPath + fileName + DateTime.Today.ToString("yyyyMMdd hh:mm") + ".txt"))
             {
                 JsonSerializer serializer = new JsonSerializer();
                 serializer.Serialize(sw, result);
